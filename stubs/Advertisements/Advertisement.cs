@@ -1,0 +1,45 @@
+// Stand-in for the Unity Ads service. No ad network is reached: Show prints that an ad played and
+// reports it watched.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult
+	{
+		Failed,
+		Skipped,
+		Finished
+	}
+
+	public class ShowOptions
+	{
+		public bool pause;
+		public Action<ShowResult> resultCallback;
+	}
+
+	public static class Advertisement
+	{
+		public static bool allowPrecache;
+		public static bool isInitialized { get; private set; }
+		public static bool isSupported { get { return Application.platform == RuntimePlatform.Android; } }
+
+		public static void Initialize(string appId, bool testMode)
+		{
+			isInitialized = true;
+		}
+
+		public static bool isReady(string zoneId = null)
+		{
+			return isInitialized;
+		}
+
+		public static void Show(string zoneId = null, ShowOptions options = null)
+		{
+			Console.WriteLine("[ad] an ad played" + (zoneId != null ? " in zone " + zoneId : ""));
+			if (options != null && options.resultCallback != null)
+			{
+				options.resultCallback(ShowResult.Finished);
+			}
+		}
+	}
+}
