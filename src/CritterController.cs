@@ -132,7 +132,7 @@ public class CritterController : MonoBehaviour {
 						critterAnimation.CrossFade(idleName, 0.25f);
 						idleTimer = 0;
 					}
-					else
+					else if (!critterAnimation.IsPlaying(otherIdle))
 						critterAnimation.CrossFade(idleName, 0.25f);
 				}
 				else if (critterAnimator != null) {

@@ -118,6 +118,10 @@ public class PurchaseManager : MonoBehaviour {
 					instance.StartCoroutine(instance.initUnibillerWithDelay(3));
 				}
 			}
+			else if(Unibiller.Initialised)
+			{
+				instance.purchasesEnabled = true;
+			}
 		} 
 #endif
 	}
@@ -183,7 +187,7 @@ public class PurchaseManager : MonoBehaviour {
     private void purchaseError(PurchasableItem pi, string reason)
     {
         ProcessTransaction("FAILED", currentQuantity, reason, false);
-        AlertBoxDialog.ShowAlertBox(null, reason, alreadyOwned ? "It appears this item has already been purchased, try restoring your purchases." : "Unable to complete purchase at this time. Please try again later.", "OK");
+        AlertBoxDialog.ShowAlertBox(reason, alreadyOwned ? "It appears this item has already been purchased, try restoring your purchases." : "Unable to complete purchase at this time. Please try again later.", "OK");
         alreadyOwned = false;
     } // end purchaseError
 	
@@ -202,7 +206,7 @@ public class PurchaseManager : MonoBehaviour {
             ProcessTransaction(pe.PurchasedItem.Id, currentQuantity, pe, true);
             if(Unibiller.Initialised && AutoDisplayPurchaseCompleteAlert)
             {
-                AlertBoxDialog.ShowAlertBox(null, "Purchase Completed", "Thank you for your purchase.", "OK");
+                AlertBoxDialog.ShowAlertBox("Purchase Completed", "Thank you for your purchase.", "OK");
             }
         }
 	} // end UBonPurchaseCompleteEvent
