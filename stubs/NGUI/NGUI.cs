@@ -77,7 +77,7 @@ public class UICenterOnChild : MonoBehaviour
 			view = view.parent;
 		}
 		Vector3 p = view.localPosition;
-		p.y -= target.position.y - view.position.y;
+		p.y -= target.position.y - view.parent.position.y;
 		view.localPosition = p;
 		if (onFinished != null)
 		{
