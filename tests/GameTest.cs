@@ -82,13 +82,18 @@ public abstract class GameTest : IDisposable
 		return steps.First(s => dist.TryGetValue((me.r + s.Item2, me.c + s.Item3), out int d) && d < dist[me]).Item1;
 	}
 
-	/// <summary>Swipes the critter to the hole, a run at a time.</summary>
+	/// <summary>Swipes the critter to the hole, a run at a time; each run must stop where the way
+	/// divides or ends.</summary>
 	protected static string SwipeToHole()
 	{
 		string output = "";
+		List<string> grid = Grid();
 		for (int i = 0; i < 60 && (State == MazeMainPanel.GameState.MazePlaying || State == MazeMainPanel.GameState.TutorialMode) && !Maze.atHole; i++)
 		{
-			output += Host.Do("swipe " + NextSwipe(Grid()));
+			output += Host.Do("swipe " + NextSwipe(grid));
+			grid = Grid();
+			var (r, c) = Find(grid, '@');
+			Assert.True(Maze.atHole || new[] { grid[r - 1][c], grid[r + 1][c], grid[r][c - 1], grid[r][c + 1] }.Count(ch => ch != '#') != 2);
 		}
 		return output;
 	}

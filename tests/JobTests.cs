@@ -69,9 +69,10 @@ public class JobTests : GameTest
 	public void TimeRunsOut()
 	{
 		Run("tap Play", "tap 00_00");
-		string output = Run("wait 19");
+		Run("wait 19");
 		Assert.Equal(MazeMainPanel.GameState.MazePlaying, State);
-		output = Run("wait 1.1");
+		Assert.Equal(Color.red, GameObject.Find("Time").GetComponent<UILabel>().color);
+		string output = Run("wait 1.1");
 		Assert.Contains("Time Expired!", output);
 		Assert.Equal(MazeMainPanel.GameState.LevelFailed, State);
 		Assert.Contains("-- LevelSelectPanel", Run("tap OK"));
@@ -132,6 +133,8 @@ public class JobTests : GameTest
 		Restart(("kCC43", "24"));
 		Assert.Contains("PuppyName: Pepper", Run("tap Next"));
 		Assert.Contains("ALERT Unlock New Puppy?: You need at least 25 stars", Run("tap Unlock"));
+		Assert.DoesNotContain("-- GetStarsPanel", Run("tap AlertRight"));
+		Assert.Contains("[AlertRight: Maybe Later]", Run("tap Unlock"));
 		Assert.Contains("-- GetStarsPanel", Run("tap AlertLeft"));
 		string output = Run("tap Watch Ad");
 		Assert.Contains("[ad]", printed.ToString());

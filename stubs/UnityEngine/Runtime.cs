@@ -128,7 +128,6 @@ namespace UnityEngine
 		static bool up;
 
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
-		public static bool GetMouseButton(int button) { return button == 0 && held; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
 
 		public static void SetMouse(bool pressed, Vector3 position)
