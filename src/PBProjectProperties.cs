@@ -1,4 +1,3 @@
-
 /// <summary>
 /// The project's names and store products.
 /// </summary>

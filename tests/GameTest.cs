@@ -11,22 +11,27 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "maze-test-" + Guid.NewGuid());
-	readonly TextWriter console = Console.Out;
+	readonly TextWriter console = Console.Out, errors = Console.Error;
 	protected readonly StringWriter printed = new StringWriter();
+	readonly StringWriter log = new StringWriter();
 
 	protected GameTest()
 	{
 		Console.SetOut(printed);
+		Console.SetError(log);
 		Host.Start(dataPath);
 	}
 
 	public void Dispose()
 	{
 		Console.SetOut(console);
+		Console.SetError(errors);
 		if (Directory.Exists(dataPath))
 		{
 			Directory.Delete(dataPath, true);
 		}
+		// The engine logs an exception in a script and goes on, as Unity does; a test fails on it.
+		Assert.DoesNotContain("Error: ", log.ToString());
 	}
 
 	protected static MazeManager Maze { get { return MazeManager.MazeManagerInstance; } }

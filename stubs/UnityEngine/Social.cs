@@ -63,6 +63,7 @@ namespace UnityEngine
 		/// <summary>Prints each leaderboard and the achievements' progress.</summary>
 		public static void ShowLeaderboardUI()
 		{
+			Console.WriteLine("Leaderboards and achievements reported in this run:");
 			foreach (KeyValuePair<string, List<long>> board in boards)
 			{
 				Console.WriteLine("Leaderboard " + board.Key + ": " + string.Join(", ", board.Value));
