@@ -175,7 +175,8 @@ public static class Scene
 		Button("Previous", puppies, "<", Call(stars, "onPreviousSkinTapped"));
 		Button("Unlock", stars.padlock.gameObject, "Unlock", Call(stars, "unlockCurrentSkinTapped"));
 		Button("Get Stars", puppies, "Get Stars", Call(stars, "getStarsTapped"));
-		GameObject getStars = Panel("GetStarsPanel", puppies);
+		//	The Get Stars panel sits on the UI root, so that it shows over whichever screen is open.
+		GameObject getStars = Panel("GetStarsPanel", uiRoot);
 		stars.getStarPanel = getStars.GetComponent<UIPanel>();
 		Label("GetStarsText", getStars, "Watch an ad for a star, or buy 25 stars");
 		stars.showVideoAdButton = Button("Watch Ad", getStars, "Watch Ad", Call(stars, "getStarPanelWatchAdTapped")).GetComponent<UIButton>();

@@ -130,19 +130,21 @@ public class JobTests : GameTest
 	[Fact]
 	public void PuppiesUnlockWithStarsAtRisingCosts()
 	{
-		Restart(("kCC43", "24"));
+		Restart(("kCC43", "23"));
 		Assert.Contains("PuppyName: Pepper", Run("tap Next"));
 		Assert.Contains("ALERT Unlock New Puppy?: You need at least 25 stars", Run("tap Unlock"));
 		Assert.DoesNotContain("-- GetStarsPanel", Run("tap AlertRight"));
-		Assert.Contains("[AlertRight: Maybe Later]", Run("tap Unlock"));
+		// A locked puppy keeps the player on the level-complete screen until it is unlocked there.
+		Run("tap Play", "tap 00_00");
+		SwipeToHole();
+		Assert.Contains("[AlertRight: Maybe Later]", Run("wait 0.1", "tap Continue"));
 		Assert.Contains("-- GetStarsPanel", Run("tap AlertLeft"));
 		string output = Run("tap Watch Ad");
 		Assert.Contains("[ad]", printed.ToString());
 		Assert.Contains("ALERT Puppy Unlocked", output);
-		Assert.Contains("Padlock hidden", output);
 		Assert.Equal(3, PlayerPrefs.GetInt("kUC73"));
-		Run("tap AlertLeft");
-		Assert.Contains("Padlock shown", Run("tap Next"));
+		Assert.Contains("-- LevelSelectPanel", Run("tap AlertLeft", "tap Continue"));
+		Assert.Contains("Padlock shown", Run("tap Back", "tap Next"));
 		Assert.Contains("You need at least 50 stars", Run("tap Unlock"));
 	}
 

@@ -98,7 +98,7 @@ namespace UnityEngine
 		const string blankPng = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=";
 
 		/// <summary>A folder under the user's local application data unless the host sets another.</summary>
-		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MazeGame");
+		public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "MazeGame");
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
