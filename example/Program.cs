@@ -120,11 +120,22 @@ public static class Host
 	}
 
 	/// <summary>A tap as NGUI delivers it: to an active object whose collider, if any, is enabled,
-	/// and whose button, if any, is enabled.</summary>
+	/// and whose button, if any, is enabled; while the alert box or else the Get Stars panel is open,
+	/// it covers the screen, and only what lies on it can be tapped.</summary>
 	public static bool Tap(string name)
 	{
 		GameObject go = GameObject.Find(name);
 		if (go == null || (go.collider != null && !go.collider.enabled))
+		{
+			return false;
+		}
+		GameObject cover = Scene.alertBox.alertPanel.activeInHierarchy ? Scene.alertBox.alertPanel : Scene.getStarsPanel;
+		Transform t = go.transform;
+		while (cover.activeInHierarchy && t != null && t.gameObject != cover)
+		{
+			t = t.parent;
+		}
+		if (t == null)
 		{
 			return false;
 		}

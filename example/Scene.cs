@@ -9,6 +9,7 @@ public static class Scene
 
 	public static GameObject uiRoot;
 	public static AlertBoxDialog alertBox;
+	public static GameObject getStarsPanel;
 
 	static GameObject Obj(string name, GameObject parent, bool active = true)
 	{
@@ -176,7 +177,7 @@ public static class Scene
 		Button("Unlock", stars.padlock.gameObject, "Unlock", Call(stars, "unlockCurrentSkinTapped"));
 		Button("Get Stars", puppies, "Get Stars", Call(stars, "getStarsTapped"));
 		//	The Get Stars panel sits on the UI root, so that it shows over whichever screen is open.
-		GameObject getStars = Panel("GetStarsPanel", uiRoot);
+		GameObject getStars = getStarsPanel = Panel("GetStarsPanel", uiRoot);
 		stars.getStarPanel = getStars.GetComponent<UIPanel>();
 		Label("GetStarsText", getStars, "Watch an ad for a star, or buy 25 stars");
 		stars.showVideoAdButton = Button("Watch Ad", getStars, "Watch Ad", Call(stars, "getStarPanelWatchAdTapped")).GetComponent<UIButton>();

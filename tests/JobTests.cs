@@ -156,7 +156,8 @@ public class JobTests : GameTest
 		Assert.Equal(0, ObscuredPrefs.GetInt("kCC43", 0));
 
 		Unibiller.ApprovePurchasesForTest();
-		string output = Run("tap AlertLeft", "tap Next", "tap Get Stars", "tap Buy");
+		Assert.Contains("nothing to tap: Next", Run("tap AlertLeft", "tap Next"));
+		string output = Run("tap Cancel", "tap Next", "tap Get Stars", "tap Buy");
 		Assert.Contains("ALERT Stars Purchased: Thank you for your purchase, your puppy has been unlocked", output);
 		Assert.Contains("StarCount: x25", output);
 	}
