@@ -46,6 +46,10 @@ public class LevelSelectPanel : MonoBehaviour {
 		orientationChanged();
 	}
 
+	void OnDestroy () {
+		PBInfo.onOrientationChanged -= orientationChanged;
+	}
+
 	public UICenterOnChild centerOnChild;
 
 	/// <summary>

@@ -53,7 +53,7 @@ public class StarPanelManager : MonoBehaviour {
 			
 			if(resetStarsButton != null)
 			{
-				Destroy(resetStarsButton);
+				Destroy(resetStarsButton.gameObject);
 				resetStarsButton = null;
 			}
 			
@@ -259,6 +259,10 @@ public class StarPanelManager : MonoBehaviour {
 		options.pause = true;
 		options.resultCallback = result => {
 			Debug.Log("Ad finished: "+result.ToString());
+			if(result != UnityEngine.Advertisements.ShowResult.Finished)
+			{
+				return;
+			}
 			
 			UpdateCollectedStars(VIDEO_AD_REWARD);
 			

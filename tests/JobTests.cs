@@ -139,6 +139,8 @@ public class JobTests : GameTest
 		SwipeToHole();
 		Assert.Contains("[AlertRight: Maybe Later]", Run("wait 0.1", "tap Continue"));
 		Assert.Contains("-- GetStarsPanel", Run("tap AlertLeft"));
+		UnityEngine.Advertisements.Advertisement.SkipNextAdForTest();
+		Assert.DoesNotContain("StarCount: x25", Run("tap Watch Ad"));
 		string output = Run("tap Watch Ad");
 		Assert.Contains("[ad]", printed.ToString());
 		Assert.Contains("ALERT Puppy Unlocked", output);

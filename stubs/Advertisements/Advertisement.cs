@@ -1,5 +1,5 @@
 // Stand-in for the Unity Ads service. No ad network is reached: Show prints that an ad played and
-// reports it watched.
+// reports it watched, or skipped after a test's own call to SkipNextAdForTest.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -20,6 +20,7 @@ namespace UnityEngine.Advertisements
 	public static class Advertisement
 	{
 		public static bool allowPrecache;
+		static bool skipNext;
 		public static bool isInitialized { get; private set; }
 		public static bool isSupported { get { return Application.platform == RuntimePlatform.Android; } }
 
@@ -35,11 +36,18 @@ namespace UnityEngine.Advertisements
 
 		public static void Show(string zoneId = null, ShowOptions options = null)
 		{
-			Console.WriteLine("[ad] an ad played" + (zoneId != null ? " in zone " + zoneId : ""));
+			Console.WriteLine("[ad] an ad played" + (zoneId != null ? " in zone " + zoneId : "") + (skipNext ? " and was skipped" : ""));
+			ShowResult result = skipNext ? ShowResult.Skipped : ShowResult.Finished;
+			skipNext = false;
 			if (options != null && options.resultCallback != null)
 			{
-				options.resultCallback(ShowResult.Finished);
+				options.resultCallback(result);
 			}
+		}
+
+		public static void SkipNextAdForTest()
+		{
+			skipNext = true;
 		}
 	}
 }
