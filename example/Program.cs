@@ -86,8 +86,13 @@ public static class Host
 				Press(p, p);
 				break;
 			case "slide":
-				string name = rest.Substring(0, rest.LastIndexOf(' '));
-				GameObject.Find(name).GetComponent<UISlider>().value = float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture);
+				GameObject slider = GameObject.Find(rest.Substring(0, Math.Max(0, rest.LastIndexOf(' '))));
+				if (slider == null || slider.GetComponent<UISlider>() == null)
+				{
+					output = "nothing to slide: " + rest + "\n";
+					break;
+				}
+				slider.GetComponent<UISlider>().value = float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture);
 				Frames(1);
 				break;
 			case "wait":
