@@ -86,13 +86,14 @@ public static class Host
 				Press(p, p);
 				break;
 			case "slide":
-				GameObject slider = GameObject.Find(rest.Substring(0, Math.Max(0, rest.LastIndexOf(' '))));
-				if (slider == null || slider.GetComponent<UISlider>() == null)
+				GameObject target = GameObject.Find(rest.Substring(0, Math.Max(0, rest.LastIndexOf(' '))));
+				UISlider slider = target == null ? null : target.GetComponent<UISlider>();
+				if (slider == null)
 				{
 					output = "nothing to slide: " + rest + "\n";
 					break;
 				}
-				slider.GetComponent<UISlider>().value = float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture);
+				slider.value = float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture);
 				Frames(1);
 				break;
 			case "wait":
